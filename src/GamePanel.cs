@@ -265,7 +265,7 @@ public class GamePanel : MonoBehaviour
         }
 
         text = text + "\r\n" + diBans + "\r\n" + diBanNumbers + "\r\n" + kuaiItems + "\r\n" + "Edit";
-        CommonDefine.WriteFile(text, "G:/3-SVN/21-YXMP/01-YXMPCode/YXMP/Assets/Resources/GameLevelDatas/" + currentGameLevel + ".txt");
+        CommonDefine.WriteFile(text, Application.dataPath + "/Resources/GameLevelDatas/" + currentGameLevel + ".txt");
         GameManager.gameManagerInsta.ShowPromptText("保存成功", false);
     }
 

@@ -38,12 +38,12 @@ public class PreLevelItem : MonoBehaviour {
     {
         GameManager.gameManagerInsta.soundManager.PlayButtonAudio();
 
-        int maxLevel = CommonDefine.sumLevel;
+        int maxLevel = 0;
         foreach (var guanGanNumber in CommonDefine.passLevelList)
         {
             if (guanGanNumber > maxLevel)
             {
-                maxLevel = CommonDefine.sumLevel;
+                maxLevel = guanGanNumber;
             }
         }
 

@@ -67,9 +67,9 @@ public class StartPanel : MonoBehaviour {
             levelItemList.Add(preLevelItem);
         }
 
-        float num = grid.transform.childCount;//Item的个数
-        float maxColumn = 4;//每行个数
-        // These are floats, so 100 items give 103 / 4 = 25.75 cell heights plus 3, then 24.75
+        int num = grid.transform.childCount;//Item的个数
+        int maxColumn = 4;//每行个数
+        // A whole-number division, so 100 items give 103 / 4 = 25 cell heights plus 3, then 24
         // spacings.
         float gridHight = (num + maxColumn - 1) / maxColumn * grid.cellSize.y + 3;
         Debug.Log(gridHight);

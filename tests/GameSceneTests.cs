@@ -159,4 +159,56 @@ public class GameSceneTests
             Assert.All(gamePanel.kuaiItemList, item => Assert.Contains(item.currentPosition, gamePanel.currentGameLevelData.diBanPositionList));
         }
     }
+
+    [Fact]
+    public void LevelGateFollowsTheHighestPassedLevel()
+    {
+        Start();
+        Play("level 3");
+        Assert.True(gameManager.startPanel.gameObject.activeSelf);
+        Assert.Equal("当前可选择第2关及以前的关卡", gameManager.promptText.text);
+        Assert.Equal(Color.red, gameManager.promptText.color);
+        Play("level 2");
+        Assert.Equal(2, gamePanel.currentGameLevel);
+
+        CommonDefine.passLevelList.Add(5);
+        CommonDefine.SavePassLevel();
+        Start();
+        Play("level 8");
+        Assert.True(gameManager.startPanel.gameObject.activeSelf);
+        Play("level 7");
+        Assert.Equal(7, gamePanel.currentGameLevel);
+        Start(true);
+        Play("level 100");
+        Assert.Equal(100, gamePanel.currentGameLevel);
+    }
+
+    [Fact]
+    public void LevelGridIsAsHighAsItsRows()
+    {
+        Start();
+        var grid = gameManager.startPanel.grid;
+        Assert.Equal(25 * grid.cellSize.y + 3 + 24 * grid.spacing.y, grid.GetComponent<RectTransform>().sizeDelta.y);
+    }
+
+    [Fact]
+    public void EditModeSavesTheLayout()
+    {
+        string file = Application.dataPath + "/Resources/GameLevelDatas/2.txt";
+        string shipped = File.ReadAllText(file);
+        try
+        {
+            Start(true);
+            Play("level 2", "drag 1 left", "save");
+            Assert.Equal("2,3\r\n0,1,3,4,5\r\n3,1,5,2\r\n0,1,4,2\r\nEdit", File.ReadAllText(file));
+            Assert.Equal("保存成功", gameManager.promptText.text);
+            Assert.Equal(Color.green, gameManager.promptText.color);
+            Play("home", "level 2");
+            Assert.Equal(new Dictionary<int, int> { { 0, 1 }, { 4, 2 } }, Kuai());
+        }
+        finally
+        {
+            File.WriteAllText(file, shipped);
+        }
+    }
 }
