@@ -100,6 +100,16 @@ public static class GameScene
         var gamePanel = gameManager.gamePanel;
         var endPanel = gameManager.endPanel;
         var words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        var buttons = new Dictionary<string, (GameObject, Action)>
+        {
+            { "home", (gamePanel.gameObject, gamePanel.OnHomeButtonClick) },
+            { "sound", (gamePanel.gameObject, gamePanel.OnSoundClick) },
+            { "save", (gamePanel.saveGuanKaButtonGo, gamePanel.OnSaveGuanKaButtonClick) },
+            { "restart", (endPanel.gameObject, endPanel.OnRestartButtonClick) },
+            { "next", (endPanel.nextLevelButtonGo, endPanel.OnNextLevelButtonClick) },
+            { "menu", (endPanel.gameObject, endPanel.OnFanHuiZhuYeClick) },
+            { "reset", (endPanel.chongZhiButtonGo, endPanel.OnChongZhiJinDuClick) },
+        };
         GameObject button;
         Action tap;
         switch (words[0])
@@ -122,34 +132,6 @@ public static class GameScene
                     kuaiItem.OnEndDrag();
                 };
                 break;
-            case "home":
-                button = gamePanel.gameObject;
-                tap = gamePanel.OnHomeButtonClick;
-                break;
-            case "sound":
-                button = gamePanel.gameObject;
-                tap = gamePanel.OnSoundClick;
-                break;
-            case "save":
-                button = gamePanel.saveGuanKaButtonGo;
-                tap = gamePanel.OnSaveGuanKaButtonClick;
-                break;
-            case "restart":
-                button = endPanel.gameObject;
-                tap = endPanel.OnRestartButtonClick;
-                break;
-            case "next":
-                button = endPanel.nextLevelButtonGo;
-                tap = endPanel.OnNextLevelButtonClick;
-                break;
-            case "menu":
-                button = endPanel.gameObject;
-                tap = endPanel.OnFanHuiZhuYeClick;
-                break;
-            case "reset":
-                button = endPanel.chongZhiButtonGo;
-                tap = endPanel.OnChongZhiJinDuClick;
-                break;
             case "wait":
                 for (float left = float.Parse(words[1]); left > 0; left -= 0.02f)
                 {
@@ -157,7 +139,12 @@ public static class GameScene
                 }
                 return null;
             default:
-                return "unknown command: " + command;
+                if (!buttons.TryGetValue(words[0], out var entry))
+                {
+                    return "unknown command: " + command;
+                }
+                (button, tap) = entry;
+                break;
         }
 
         // The end panel lies over the game panel, so nothing on the game panel can be reached.
