@@ -139,7 +139,6 @@ namespace UnityEngine
             copies[transform] = copy.transform;
             copy.transform.localPosition = transform.localPosition;
             copy.transform.localScale = transform.localScale;
-            ((RectTransform)copy.transform).sizeDelta = ((RectTransform)transform).sizeDelta;
             foreach (var component in components.Where(c => c != transform))
             {
                 var part = component.Clone();
@@ -434,7 +433,7 @@ namespace UnityEngine
         public static Object Load(string path)
         {
             string file = Application.dataPath + "/Resources/" + path + ".txt";
-            return File.Exists(file) ? new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) } : null;
+            return File.Exists(file) ? new TextAsset { text = File.ReadAllText(file) } : null;
         }
     }
 
