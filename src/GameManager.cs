@@ -21,8 +21,8 @@ public class GameManager : MonoBehaviour
     {
         // This is set in Awake so that every Start can use the shared instance.
         gameManagerInsta = this;
-        // -1 is SleepTimeout.NeverSleep, which keeps the screen on during play.
-        Screen.sleepTimeout = -1;
+        // Keeps the screen on during play.
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // This compares the aspect ratio to 1080x1920 without dividing. Anything wider than 9:16
         // matches height, so a 1920x1080 screen gets 1.
         if(Screen.width * 1920 > 1080 * Screen.height)
