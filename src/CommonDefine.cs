@@ -49,14 +49,14 @@ public class CommonDefine
     public static void SavePassLevel()
     {
         string guankaString = string.Empty;
-        foreach (var guanGanNumber in passLevelList)
+        foreach (var guanKaNumber in passLevelList)
         {
             if (guankaString != string.Empty)
             {
                 guankaString += splitChar;
             }
 
-            guankaString += guanGanNumber;
+            guankaString += guanKaNumber;
         }
         // With no levels the key is removed rather than stored blank, because a blank value would
         // split into one piece that ReadPassLevel cannot parse.

@@ -79,9 +79,9 @@ public class GamePanel : MonoBehaviour
 
         // Destroy happens later in the frame. Clearing the lists now keeps old items out of
         // CheckKuaiMove and CheckGameOver.
-        foreach (var preDiBanItem in diBanItemList)
+        foreach (var diBanItem in diBanItemList)
         {
-            Destroy(preDiBanItem.gameObject);
+            Destroy(diBanItem.gameObject);
         }
         diBanItemList.Clear();
         foreach(var kuaiItem in kuaiItemList)

@@ -39,11 +39,11 @@ public class PreLevelItem : MonoBehaviour {
         GameManager.gameManagerInsta.soundManager.PlayButtonAudio();
 
         int maxLevel = 0;
-        foreach (var guanGanNumber in CommonDefine.passLevelList)
+        foreach (var guanKaNumber in CommonDefine.passLevelList)
         {
-            if (guanGanNumber > maxLevel)
+            if (guanKaNumber > maxLevel)
             {
-                maxLevel = guanGanNumber;
+                maxLevel = guanKaNumber;
             }
         }
 

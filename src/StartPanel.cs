@@ -33,12 +33,12 @@ public class StartPanel : MonoBehaviour {
             int levelNumber = 1;
             while (true)
             {
-                var item = (Resources.Load("GameLevelDatas/" + levelNumber.ToString()) as TextAsset);
-                if (item == null)
+                var textAsset = Resources.Load("GameLevelDatas/" + levelNumber.ToString()) as TextAsset;
+                if (textAsset == null)
                 {
                     break;
                 }
-                var fileTexts = item.text.Split(new string[] { "\r\n" }, System.StringSplitOptions.None);
+                var fileTexts = textAsset.text.Split(new string[] { "\r\n" }, System.StringSplitOptions.None);
                 if (fileTexts.Length != 5)
                 {
                     levelItemList[levelNumber-1].levelBkImage.color = Color.red;
@@ -71,10 +71,10 @@ public class StartPanel : MonoBehaviour {
         int maxColumn = 4;//每行个数
         // A whole-number division, so 100 items give 103 / 4 = 25 cell heights plus 3, then 24
         // spacings.
-        float gridHight = (num + maxColumn - 1) / maxColumn * grid.cellSize.y + 3;
-        Debug.Log(gridHight);
-        gridHight += (((num + maxColumn - 1) / maxColumn) - 1) * grid.spacing.y;
-        grid.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, gridHight);
+        float gridHeight = (num + maxColumn - 1) / maxColumn * grid.cellSize.y + 3;
+        Debug.Log(gridHeight);
+        gridHeight += (((num + maxColumn - 1) / maxColumn) - 1) * grid.spacing.y;
+        grid.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, gridHeight);
         passLevlText.text = CommonDefine.passLevelList.Count + "/" + CommonDefine.sumLevel;
     }
 }
