@@ -7,11 +7,11 @@ using UnityEngine;
 public class GameLevelData
 {
     /// <summary>
-    /// 行数
+    /// 列数
     /// </summary>
     public int lie;
     /// <summary>
-    /// 列数
+    /// 行数
     /// </summary>
     public int hang;
 
